@@ -30,7 +30,10 @@ public partial class GameLoaderControl
 		SetLoadingStatus (LocalLang.GetLang ("stat_get_platform_info"));
 		yield return Task.Call (_LoadPlatformInfo ());
 		List<PlatformInfo> list = model.platform_list;
-		if (list == null || list.Count == 0) {
+		if (list == null) {
+			yield break;
+		}
+		if (list.Count == 0) {
 			SetLoadingStatus ("no platform valid!");
 		}
 		else if (list.Count == 1) {
@@ -66,7 +69,7 @@ public partial class GameLoaderControl
 		}
 
 		if (loader.HasError) {
-			SetLoadingStatus (LocalLang.GetLang ("stat_get_platform_info_failed ") + " " + loader.Error);
+			SetLoadingStatus (LocalLang.GetLang ("stat_get_platform_info_failed") + " " + loader.Error);
 			AppLoader.ShowLoadError (StartGame);
 			yield break;
 		}
@@ -253,8 +256,7 @@ public partial class GameLoaderControl
 					// 加载成功后再保存到本地
 					on_init_ok = () => {
 						Log.LogGameState ("save lcoal dat, fname:{0}", local_dat_fname);
-						ZipUtils.DecompressFast (bytes);
-						File.WriteAllBytes (local_dat_fname, bytes);
+						File.WriteAllBytes (local_dat_fname, ori_bytes);
 						local_vi.SetDllVer (remote_version_num);
 					};
 				}

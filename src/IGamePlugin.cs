@@ -1,0 +1,5 @@
+// GameBase 的入口
+public interface IGamePlugin
+{
+	void Start ();
+}
