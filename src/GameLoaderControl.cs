@@ -62,6 +62,7 @@ public partial class GameLoaderControl
 		// 服务器地址2
 		if (loader.HasError && !string.IsNullOrEmpty (sinfo.url2)) {
 			Log.LogGameState ("_GetPlatformInfo, url2:" + sinfo.url2);
+			loader.Dispose ();
 			loader = new WWWLoader (FillUrlParams (sinfo.url2));
 			while (!loader.IsDone) {
 				yield return null;
@@ -70,6 +71,7 @@ public partial class GameLoaderControl
 
 		if (loader.HasError) {
 			SetLoadingStatus (LocalLang.GetLang ("stat_get_platform_info_failed") + " " + loader.Error);
+			loader.Dispose ();
 			AppLoader.ShowLoadError (StartGame);
 			yield break;
 		}
@@ -247,6 +249,7 @@ public partial class GameLoaderControl
 					}
 					if (www.HasError) {
 						SetLoadingStatus ("load www failed:" + rel_pathname);
+						www.Dispose ();
 						AppLoader.ShowLoadError (StartGame);
 						yield break;
 					}
@@ -325,6 +328,7 @@ public partial class GameLoaderControl
 				yield return null;
 			if (loader.HasError) {
 				SetLoadingStatus ("load config:" + loader.Error);
+				loader.Dispose ();
 				AppLoader.ShowLoadError (StartGame);
 				yield break;
 			}
