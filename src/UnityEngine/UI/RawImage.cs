@@ -142,13 +142,13 @@ namespace UnityEngine.UI
 
 				// Odd pixel counts are rounded up to even, so the far edge shrinks: r = 5 gives 5
 				// / 6, about 0.83 of the rect width; even counts give 1.
-				float nFoo = (r & 1) == 0 ? r : r + 1;
-				float wFoo = (t & 1) == 0 ? t : t + 1;
+				float evenWidth = (r & 1) == 0 ? r : r + 1;
+				float evenHeight = (t & 1) == 0 ? t : t + 1;
 
 				dims.x = 0;
 				dims.y = 0;
-				dims.z = r / nFoo;
-				dims.w = t / wFoo;
+				dims.z = r / evenWidth;
+				dims.w = t / evenHeight;
 
 				// Offsetting by the pivot and then scaling by the rect size turns 0..1 fractions
 				// into local positions.
