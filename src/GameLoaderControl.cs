@@ -371,12 +371,12 @@ public partial class GameLoaderControl
 	}
 
 	// 下载完整的版本
-	public void DownloadGame (string version, Action skipl_callback)
+	public void DownloadGame (string version, Action skip_callback)
 	{
-		App.main.StartCoroutine (_DownloadGame (version, skipl_callback));
+		App.main.StartCoroutine (_DownloadGame (version, skip_callback));
 	}
 
-	IEnumerator _DownloadGame (string version, Action skill_callback)
+	IEnumerator _DownloadGame (string version, Action skip_callback)
 	{
 		Rect rc_screen = new Rect (0f, 0f, Screen.width, Screen.height);
 		Rect rc_panel = GUIScale.Scale (new Rect (0f, 0f, 400f, 100f));
@@ -393,7 +393,7 @@ public partial class GameLoaderControl
 		string msg1 = LocalLang.GetLang ("btn_download");
 		string msg;
 		string msg2;
-		if (skill_callback != null) { 
+		if (skip_callback != null) { 
 			msg = LocalLang.GetLang ("msg_new_ver1");
 			msg2 = LocalLang.GetLang ("btn_skip");
 		}
@@ -422,8 +422,8 @@ public partial class GameLoaderControl
 		
 		// 跳过下载
 		if (ret == 2) {
-			if (skill_callback != null) { 
-				skill_callback ();
+			if (skip_callback != null) { 
+				skip_callback ();
 			}
 			else {
 				Application.Quit ();
