@@ -264,8 +264,7 @@ public partial class GameLoaderControl
 					};
 				}
 				bytes = ZipUtils.DecompressFast (bytes);
-				byte[] bytes2 = ZipUtils.Decompress (bytes);
-				df.AddData (dll_name, bytes2);
+				df.AddData (dll_name, ZipUtils.Decompress (bytes));
 			}
 
 			Assembly asm = null;

@@ -61,8 +61,7 @@ namespace UnityEngine.UI
                 rect_tf.anchoredPosition = Vector2.zero;
             }
 
-            RichTextRender render = rect_tf.GetComponent<RichTextRender>();
-            return render;
+            return rect_tf.GetComponent<RichTextRender>();
         }
 
         public void HideOrDestroy()
@@ -88,9 +87,8 @@ namespace UnityEngine.UI
 
             // Expresses the parent's origin in this object's local space; TestHit reuses this
             // offset.
-            Vector3 to_world_pos = parent.localToWorldMatrix.MultiplyPoint3x4(Vector3.zero);
-            to_world_pos = self.worldToLocalMatrix.MultiplyPoint3x4(to_world_pos);
-            _to_local = to_world_pos;
+            Vector3 world_pos = parent.localToWorldMatrix.MultiplyPoint3x4(Vector3.zero);
+            _to_local = self.worldToLocalMatrix.MultiplyPoint3x4(world_pos);
 
             _builder.Build(text, manager, _to_local, _parser, vbo);
             UpdateRender();
