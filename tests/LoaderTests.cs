@@ -7,7 +7,7 @@ using Xunit;
 
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-// Loader jobs, from App's start against the platform server stand-in.
+// The loader, from App's start against the platform server stand-in.
 public class LoaderTests : IDisposable
 {
 	const string Config1 = "oldest_version:1.0\\ndefault_version:1.0.1\\ndll_ver:3";

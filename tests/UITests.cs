@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// UI jobs driven by frames as a caller would, and the rules the jobs rest on.
+// The UI parts driven by frames as a caller would, and the rules they rest on.
 public class UITests
 {
 	class Anims : IRichTextManager
